@@ -123,6 +123,7 @@ namespace CyneRex.AnalyticsNew
                 ProductApp = eventItem.ProductApp,
                 ProductLanguage = eventItem.ProductLanguage.ToString(),
                 ProductVersion = eventItem.ProductVersion,
+                MoneyAmount = eventItem.MoneyAmount,
                 TestName = eventItem.TestName,
                 EventName = eventItem.EventName.ToString(),
                 Ip = eventItem.Ip
