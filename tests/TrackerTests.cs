@@ -100,6 +100,7 @@ namespace CyneRex.AnalyticsNew.Tests
             await Assert.ThrowsAsync<ArgumentException>(() => Tracker.Instance.TrackEvent(EventType.Exit));
 
             model.TrackerApiUrl = _baseUrl + "/";
+            Tracker.Instance.InitAnalytics(model);
             var error = await Assert.ThrowsAsync<HttpRequestException>(() => Tracker.Instance.TrackEvent(EventType.Exit));
             Assert.Equal("Not Found", error.Message);
 
