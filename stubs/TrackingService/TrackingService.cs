@@ -62,16 +62,16 @@ namespace TrackingServiceStub
                     return;
                 }
 
-                context.Response.StatusCode = Handle(context.Request);
+                context.Response.StatusCode = (int)Handle(context.Request);
                 context.Response.Close();
             }
         }
 
-        private int Handle(HttpListenerRequest request)
+        private HttpStatusCode Handle(HttpListenerRequest request)
         {
             if (request.HttpMethod != "POST" || request.Url.AbsolutePath != _trackEventPath)
             {
-                return 404;
+                return HttpStatusCode.NotFound;
             }
 
             string line;
@@ -85,12 +85,12 @@ namespace TrackingServiceStub
             }
             catch (JsonException)
             {
-                return 400;
+                return HttpStatusCode.BadRequest;
             }
 
             Console.WriteLine(line);
             Received.Enqueue(line);
-            return 200;
+            return HttpStatusCode.OK;
         }
     }
 }
